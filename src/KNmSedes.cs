@@ -157,20 +157,20 @@ namespace KNmSedesBD
         }
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] ObjParams;
-            // Anything other than DBNull must already be an object[]. A scalar here makes the cast
-            // throw InvalidCastException, which the general handler turns into a COMException.
-            if ((!(Data is DBNull)))
-            {
-                ObjParams = (object[])Data;
-            }
-            else
-            {
-                ObjParams = new object[1];
-                ObjParams[0] = "";
-            }
+            object[] ObjParams = null;
             try
             {
+                // Anything other than DBNull must already be an object[]. A scalar here makes the cast
+                // throw InvalidCastException, which the general handler turns into a COMException.
+                if ((!(Data is DBNull)))
+                {
+                    ObjParams = (object[])Data;
+                }
+                else
+                {
+                    ObjParams = new object[1];
+                    ObjParams[0] = "";
+                }
                 return com.AS_DataRequest(ProviderName, ObjParams);
             }
             catch (FaultException e)
