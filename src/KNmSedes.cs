@@ -295,6 +295,11 @@ namespace KNmSedesBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            // A reconnect replaces a channel whose session may be gone, so the old one is aborted.
+            if (this.com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF> wrappedIClockOut = new KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF>(valueA, valueB);
             this.com = wrappedIClockOut.Channel;
         }
