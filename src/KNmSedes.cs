@@ -127,9 +127,8 @@ namespace KNmSedesBD
             try
             {
                 object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
-                // Params is reset to "" instead of being copied back from ObjParams, so any
-                // parameter values the service returns never reach the caller.
-                Params = "";
+                // The parameter values the service returns go back to the caller.
+                Params = ObjParams;
                 return dataSaltida;
             }
             catch (FaultException e)
@@ -140,14 +139,14 @@ namespace KNmSedesBD
             {
                 InicializaServer();
                 object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
-                Params = "";
+                Params = ObjParams;
                 return dataSaltida;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
-                Params = "";
+                Params = ObjParams;
                 return dataSaltida;
             }
             catch (Exception e)

@@ -114,12 +114,12 @@ namespace KNmSedesBD.Tests
             Aplicar(sedes, "reglas", 1);
             object parametros = DBNull.Value;
             Leer(sedes, "reglas", ref parametros, null);
-            Assert.Equal("", parametros);
+            Assert.Equal(new object[] { "" }, parametros);
             parametros = 5;
             Leer(sedes, "reglas", ref parametros);
             parametros = new object[] { 1, "x" };
             Leer(sedes, "reglas", ref parametros);
-            Assert.Equal("", parametros);
+            Assert.Equal(new object[] { 1, "x" }, parametros);
             Assert.Equal(1, Registrados("AS_GetRecords [reglas] \"reglas\" -1 0 \"\" [\"\"]"));
             Assert.Equal(1, Registrados("AS_GetRecords [reglas] \"reglas\" -1 0 \"\" [5]"));
             Assert.Equal(1, Registrados("AS_GetRecords [reglas] \"reglas\" -1 0 \"\" [1, \"x\"]"));
