@@ -126,10 +126,10 @@ namespace KNmSedesBD
             }
             try
             {
-                object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
+                object dataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
                 // The parameter values the service returns go back to the caller.
                 Params = ObjParams;
-                return dataSaltida;
+                return dataSalida;
             }
             catch (FaultException e)
             {
@@ -138,16 +138,16 @@ namespace KNmSedesBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
+                object dataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
                 Params = ObjParams;
-                return dataSaltida;
+                return dataSalida;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object dataSaltida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
+                object dataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ObjParams, ref OwnerData);
                 Params = ObjParams;
-                return dataSaltida;
+                return dataSalida;
             }
             catch (Exception e)
             {
