@@ -299,8 +299,8 @@ namespace KNmSedesBD
             {
                 ((IClientChannel)com).Abort();
             }
-            KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF> wrappedIClockOut = new KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF>(valueA, valueB);
-            this.com = wrappedIClockOut.Channel;
+            KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF> wrapper = new KactusDiscovery.ServiceWrapper<KNmSedesBD.ServiceReference.IKNmSedesWCF>(valueA, valueB);
+            this.com = wrapper.Channel;
         }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
