@@ -357,9 +357,9 @@ namespace KNmSedesBD
             }
             try
             {
-                object[] user_out;
-                int Resp = com.Generic(pArrDataIN, out user_out);
-                pDataOUT = user_out;
+                object[] pArrDataOUT;
+                int Resp = com.Generic(pArrDataIN, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
                 return Resp;
             }
             catch (FaultException e)
@@ -432,10 +432,10 @@ namespace KNmSedesBD
         {
             try
             {
-                object[] user_in = (object[])pArrPrograma;
-                object[] user_out;
-                com.BuscarPathProgramaArreglo(user_in, pStParams, pStTipUsua, pStCodUsua, out user_out);
-                pDataOUT = user_out;
+                object[] arrPrograma = (object[])pArrPrograma;
+                object[] pArrDataOUT;
+                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
             }
             catch (FaultException e)
             {
@@ -458,8 +458,8 @@ namespace KNmSedesBD
         {
             try
             {
-                object[] user_in = (object[])pDataIN;
-                int resp = com.GenerarRMT(user_in);
+                object[] pArrDataIN = (object[])pDataIN;
+                int resp = com.GenerarRMT(pArrDataIN);
                 return resp;
             }
             catch (FaultException e)
@@ -483,8 +483,8 @@ namespace KNmSedesBD
         {
             try
             {
-                object[] user_in = (object[])pDataIN;
-                com.AsignaEmpresa(user_in);
+                object[] pArrDataIN = (object[])pDataIN;
+                com.AsignaEmpresa(pArrDataIN);
             }
             catch (FaultException e)
             {
@@ -508,9 +508,9 @@ namespace KNmSedesBD
             try
             {
                 object[] pArrDataIN = (object[])pDataIN;
-                object[] user_out;
-                int Resp = com.EjecutarSQL(pArrDataIN, out user_out, out pStError);
-                pDataOUT = user_out;
+                object[] pArrDataOUT;
+                int Resp = com.EjecutarSQL(pArrDataIN, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Resp;
             }
             catch (FaultException e)
@@ -523,18 +523,18 @@ namespace KNmSedesBD
                 // try block is out of scope in the catch.
                 InicializaServer();
                 object[] pArrDataIN = (object[])pDataIN;
-                object[] user_out;
-                int Resp = com.EjecutarSQL(pArrDataIN, out user_out, out pStError);
-                pDataOUT = user_out;
+                object[] pArrDataOUT;
+                int Resp = com.EjecutarSQL(pArrDataIN, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Resp;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 object[] pArrDataIN = (object[])pDataIN;
-                object[] user_out;
-                int Resp = com.EjecutarSQL(pArrDataIN, out user_out, out pStError);
-                pDataOUT = user_out;
+                object[] pArrDataOUT;
+                int Resp = com.EjecutarSQL(pArrDataIN, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return Resp;
             }
             catch (Exception e)
