@@ -115,7 +115,7 @@ namespace KNmSedesBD
             if (Params is DBNull)
                 Params = "";
             object[] ObjParams;
-            if ((!((Params is object[])) || (Params is DBNull)))
+            if (!(Params is object[]))
             {
                 ObjParams = new object[1];
                 ObjParams[0] = Params;
@@ -161,7 +161,7 @@ namespace KNmSedesBD
             {
                 // Anything other than DBNull must already be an object[]. A scalar here makes the cast
                 // throw InvalidCastException, which the general handler turns into a COMException.
-                if ((!(Data is DBNull)))
+                if (!(Data is DBNull))
                 {
                     ObjParams = (object[])Data;
                 }
