@@ -459,8 +459,7 @@ namespace KNmSedesBD
             try
             {
                 object[] pArrDataIN = (object[])pDataIN;
-                int resp = com.GenerarRMT(pArrDataIN);
-                return resp;
+                return com.GenerarRMT(pArrDataIN);
             }
             catch (FaultException e)
             {
